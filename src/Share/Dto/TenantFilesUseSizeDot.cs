@@ -1,0 +1,7 @@
+namespace Saas.Tenants.File.Share.Dto
+{
+    public class TenantFilesUseSizeDot
+    {
+        public virtual long UseSize { get; set; }
+    }
+}
