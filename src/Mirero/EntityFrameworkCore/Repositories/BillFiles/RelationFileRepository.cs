@@ -29,7 +29,7 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
 
         public virtual async Task<RelationFile> GetAsync(long fileId)
         {
-            return await _repository.FirstOrDefaultAsync(u => u.Id == fileId);
+            return await _repository.FirstOrDefaultAsync(u => u.IsDeleted == false && u.Id == fileId);
         }
 
         public virtual async Task<RelationFile> GetNotReadAsync(long fileId)
