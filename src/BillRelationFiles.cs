@@ -152,6 +152,7 @@ namespace Saas.Tenants.File
             RelationFileDo entityDo = new RelationFileDo
             {
                 Id = dto.Id,
+                TenantId = rf.TenantId,
                 BillId = rf.BillId,
                 BillType = rf.BillType,
                 BillName = rf.BillName,

@@ -58,6 +58,21 @@ namespace Saas.Tenants.File.Tests
         }
 
         [Fact]
+        public async Task ReUpLoad_keeps_the_tenant_and_signs_the_new_file()
+        {
+            var first = await UploadAsync();
+
+            var second = await InUowAsync(() => Resolve<BillRelationFiles>().ReUpLoadAsync(new ReUpLoadBillFileDto { Id = first.Id, FileName = "b.pdf", FileSize = 9 }));
+
+            Assert.Equal(first.Key, second.Key);
+            Assert.NotEqual(first.Policy, second.Policy);
+            var file = await InUowAsync(() => Files.GetAsync(first.Id));
+            Assert.Equal(5, file.TenantId);
+            Assert.Equal("b.pdf", file.FileName);
+            Assert.Equal(9, file.FileSize);
+        }
+
+        [Fact]
         public async Task CreateDic_stores_a_folder()
         {
             var dir = await InUowAsync(() => Files.CreateDic(new UpLoadBillFileDto { FileName = "docs", FloderPath = "/" }));
