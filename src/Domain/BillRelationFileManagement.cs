@@ -267,7 +267,7 @@ namespace Saas.Tenants.File.Domain
                 return;
             }
 
-            entity = await _relationFileRepository.GetNotReadAsync(fileId);
+            entity = await _relationFileRepository.GetNotReadyAsync(fileId);
 
             if (entity == null)
             {
@@ -275,7 +275,7 @@ namespace Saas.Tenants.File.Domain
             }
 
             await LinkFlowsAsync(entity);
-            await _relationFileRepository.FileReadAsync(fileId);
+            await _relationFileRepository.FileReadyAsync(fileId);
         }
 
         [UnitOfWork]
@@ -292,7 +292,7 @@ namespace Saas.Tenants.File.Domain
                     TargetId = item.Id,
                 };
 
-                await _flowRelationRepository.InstallAsync(billFilesFlows);
+                await _flowRelationRepository.InsertAsync(billFilesFlows);
             }
         }
     }

@@ -13,7 +13,7 @@ namespace Saas.Tenants.File.Repositories
         /// <summary>
         /// Takes a whole FlowRelation, with no id returned.
         /// </summary>
-        Task InstallAsync(FlowRelation flowRelation);
+        Task InsertAsync(FlowRelation flowRelation);
 
     }
 }

@@ -50,13 +50,13 @@ namespace Saas.Tenants.File.Repositories
         /// </summary>
         /// <param name="fileId"></param>
         /// <returns></returns>
-        Task<RelationFile> GetNotReadAsync(long fileId);
+        Task<RelationFile> GetNotReadyAsync(long fileId);
 
         /// <summary>
-        /// 文件读取
+        /// 文件就绪
         /// </summary>
         /// <param name="fileId"></param>
         /// <returns></returns>
-        Task FileReadAsync(long fileId);
+        Task FileReadyAsync(long fileId);
     }
 }

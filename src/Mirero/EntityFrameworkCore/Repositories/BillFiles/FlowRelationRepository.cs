@@ -16,7 +16,7 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
             _repository = repository;
         }
 
-        public virtual async Task InstallAsync(FlowRelation flowRelation)
+        public virtual async Task InsertAsync(FlowRelation flowRelation)
         {
             await _repository.InsertAndGetIdAsync(new FileLinkTargetEntity(flowRelation));
         }

@@ -21,7 +21,7 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
             await _repository.DeleteAsync(fileId);
         }
 
-        public virtual async Task FileReadAsync(long fileId)
+        public virtual async Task FileReadyAsync(long fileId)
         {
             var entity = await _repository.FirstOrDefaultAsync(u => u.IsDeleted == true && u.Id == fileId);
             entity.IsDeleted = false;
@@ -32,7 +32,7 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
             return await _repository.FirstOrDefaultAsync(u => u.IsDeleted == false && u.Id == fileId);
         }
 
-        public virtual async Task<RelationFile> GetNotReadAsync(long fileId)
+        public virtual async Task<RelationFile> GetNotReadyAsync(long fileId)
         {
             return await _repository.FirstOrDefaultAsync(u => u.IsDeleted == true && u.Id == fileId);
         }
