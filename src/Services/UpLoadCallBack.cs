@@ -35,7 +35,7 @@ namespace Saas.Tenants.File.Services
         {
             using (UnitOfWorkManager.Current.SetTenantId(callBackBodyDto.TenantId))
             {
-                UnitOfWorkManager.Current.DisableFilter("SoftDelete");
+                UnitOfWorkManager.Current.DisableFilter(AbpDataFilters.SoftDelete);
                 await _billRelationFileManagement.FileReadyAsync(callBackBodyDto.FileId);
             }
         }
