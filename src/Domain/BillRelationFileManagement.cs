@@ -260,8 +260,7 @@ namespace Saas.Tenants.File.Domain
         [UnitOfWork]
         public virtual async Task FileReadyAsync(long fileId)
         {
-            RelationFile entity = null;
-            entity = await _relationFileRepository.GetAsync(fileId);
+            RelationFile entity = await _relationFileRepository.GetAsync(fileId);
             if (entity != null)
             {
                 return;

@@ -40,9 +40,7 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
         public virtual async Task<long> InsertAndGetIdAsync(RelationFile entity)
         {
             var save = new BillRelationFileEntity(entity);
-            var tid = await _repository.InsertAndGetIdAsync(save);
-            entity = save;
-            return tid;
+            return await _repository.InsertAndGetIdAsync(save);
         }
 
         public virtual async Task SetNotReadyAsync(long fileId)
@@ -54,7 +52,6 @@ namespace Mirero.EntityFrameworkCore.Repositories.BillFiles
         public virtual async Task<RelationFile> UpdateAsync(RelationFile entity)
         {
             BillRelationFileEntity save = new BillRelationFileEntity(entity);
-            entity = save;
             return await _repository.UpdateAsync(save);
         }
     }
