@@ -280,18 +280,18 @@ namespace Saas.Tenants.File.Domain
         [UnitOfWork]
         public virtual async Task LinkFlowsAsync(RelationFile entity)
         {
-            var fwd = await _linkTargetRelationForest.GetBillAboutTargetAsync(entity.BillId, entity.BillName);
+            var targets = await _linkTargetRelationForest.GetBillAboutTargetAsync(entity.BillId, entity.BillName);
 
-            foreach (var item in fwd)
+            foreach (var item in targets)
             {
-                FlowRelation billFilesFlows = new FlowRelation
+                FlowRelation flowRelation = new FlowRelation
                 {
                     FileId = entity.Id,
                     FlowId = item.FlowId,
                     TargetId = item.Id,
                 };
 
-                await _flowRelationRepository.InsertAsync(billFilesFlows);
+                await _flowRelationRepository.InsertAsync(flowRelation);
             }
         }
     }
