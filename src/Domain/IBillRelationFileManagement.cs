@@ -5,11 +5,6 @@ using Saas.Tenants.File.Share.Do;
 
 namespace Saas.Tenants.File.Domain
 {
-    /// <summary>
-    /// Domain contract for files attached to bills. Per the existing comments, DeleteAsync removes
-    /// the signature before the file and rolls back on failure, so callers must not assume a
-    /// partial delete survives. FileReadyAsync sets status 1 and starts a three-hour expiry check.
-    /// </summary>
     public interface IBillRelationFileManagement
     {
        
